@@ -289,6 +289,7 @@ namespace LANNOTRA
             this.btnSaveEvent.Size = new System.Drawing.Size(177, 23);
             this.btnSaveEvent.TabIndex = 108;
             this.btnSaveEvent.Text = "Save to path\\log_report\\";
+            this.btnSaveEvent.Click += new System.EventHandler(this.btnSaveEvent_Click);
             // 
             // btnClear
             // 

@@ -411,12 +411,6 @@ namespace LANNOTRA
                 this.ai = new AICtrl(gIO, OfflineFlag, true, supportChannelTypeCode, useChannelTypeCode);
                 this.tbAI.Controls.Add(ai);
                 ConfigTypeWDT(true, false);
-                // Each RemoveAt(2) shifts the following pages down, so these three calls drop
-                // three consecutive pages starting at index 2, whichever pages remain there after
-                // the earlier removals.
-                tabAI.TabPages.RemoveAt(2);
-                tabAI.TabPages.RemoveAt(2);
-                tabAI.TabPages.RemoveAt(2);
                 useChannelTypeCode = new byte[AICh];
             }
 
@@ -590,7 +584,7 @@ namespace LANNOTRA
                 aiAlarm.Location = new Point(ai.Left + ai.Width, 0);
                 this.tabAI.TabPages[1].Controls.Add(aiAlarm);
 
-                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag, 1);
+                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag, DOCh);
                 doAlarm.Location = new Point(ai.Left, aiAlarm.Top + aiAlarm.Height);
                 this.tabAI.TabPages[1].Controls.Add(doAlarm);
                 hasDI = true;
@@ -669,9 +663,6 @@ namespace LANNOTRA
                 this.tbAI.Controls.Add(this.ai);
                 
                 ConfigTypeWDT(false, false);
-                tabAI.TabPages.RemoveAt(2);
-                tabAI.TabPages.RemoveAt(2);
-                tabAI.TabPages.RemoveAt(2);
 
                 useChannelTypeCode = new byte[AICh];
             }
@@ -1418,7 +1409,7 @@ namespace LANNOTRA
                             changedZTType = false;
                             bmByte = this.useChannelTypeCode[0];
                             //檢查byte是否有不同
-                            for (int c1 = 1; c1 < this.gIO.module.aiCh; c1++)
+                            for (int c1 = 1; c1 < gIO.module.aiCh; c1++)
                             {
                                 if (this.useChannelTypeCode[c1] != bmByte)
                                 {
@@ -1769,7 +1760,7 @@ namespace LANNOTRA
         {
             int index = -1;
             string cmdStr = String.Empty;
-            if (this.gIO.isRemote == true)
+            if (gIO.isRemote == true)
             {
                 byte byTempTypeCode = 0;
                 string str = cboTypeCode.Items[cboTypeCode.SelectedIndex].ToString();
@@ -1787,6 +1778,19 @@ namespace LANNOTRA
         private void btnClear_Click(object sender, EventArgs e)
         {
             this.lstEvent.Items.Clear();
+        }
+
+        /// <summary>
+        /// Writes the event list to ID_EventLog.txt in log_report beside the program.
+        /// </summary>
+        private void btnSaveEvent_Click(object sender, EventArgs e)
+        {
+            savePath = System.IO.Path.Combine(Document.logPath, ID + "_EventLog.txt");
+            System.IO.Directory.CreateDirectory(Document.logPath);
+            String[] lines = new String[lstEvent.Items.Count];
+            lstEvent.Items.CopyTo(lines, 0);
+            System.IO.File.WriteAllLines(savePath, lines);
+            statusBar.Text = "Saved to " + savePath;
         }
 
         /// <summary>
