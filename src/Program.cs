@@ -24,8 +24,23 @@ namespace LANNOTRA
             {
                 return 1;
             }
-            Application.Run(new frmAI_VC(io, io.isOffline));
+            Run(new frmAI_VC(io, io.isOffline));
             return 0;
+        }
+
+        /// <summary>
+        /// Runs the window until it is closed. The window polls from its Activated handler with
+        /// DoEvents, and under Mono a close inside that loop loses the quit message that would end
+        /// Application.Run, so the loop here ends when the window is gone.
+        /// </summary>
+        public static void Run(Form form)
+        {
+            form.Show();
+            while (!form.IsDisposed)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
         }
 
         /// <summary>

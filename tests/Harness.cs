@@ -80,8 +80,15 @@ public static class Harness
         Messages.Clear();
         Timer stepper = new Timer { Interval = 400 };
         Timer boxes = new Timer { Interval = 100 };
+        FieldInfo monitoring = typeof(frmAI_VC).GetField("frmActivated", BindingFlags.NonPublic | BindingFlags.Instance);
         stepper.Tick += delegate
         {
+            // Steps wait until the window manager has activated the form and RunMonitor polls.
+            if (!(bool)monitoring.GetValue(form))
+            {
+                form.Activate();
+                return;
+            }
             try
             {
                 if (next < steps.Length && failed == null)
@@ -109,7 +116,7 @@ public static class Harness
         form.FormClosing += delegate { Shown.Clear(); Snapshot(form); };
         stepper.Start();
         boxes.Start();
-        Application.Run(form);
+        Program.Run(form);
         stepper.Dispose();
         boxes.Dispose();
         failedStep = failed;
@@ -152,6 +159,11 @@ public static class Harness
     {
         ComboBox combo = Find<ComboBox>(form, name);
         combo.SelectedIndex = combo.Items.Cast<object>().ToList().FindIndex(item => item.ToString().StartsWith(text));
+    }
+
+    public static String Text(Control form, String name)
+    {
+        return Find<Control>(form, name).Text;
     }
 
     /// <summary>What the named controls showed as the form closed.</summary>
