@@ -6,7 +6,8 @@ namespace LANNOTRA
 {
     /// <summary>
     /// The AI alarm: mode, high and low limits in the unit of the channel's type code, Set and
-    /// Clear Latch. The module drives DO0 on a low alarm and DO1 on a high one.
+    /// Clear Latch. The module drives DO0 on a low alarm and DO1 on a high one. Its fields start 10
+    /// px in, where the form lets the AI rows overlap it.
     /// </summary>
     public class aiAlarmCtrl : IOCtrl
     {
@@ -17,17 +18,17 @@ namespace LANNOTRA
 
         public aiAlarmCtrl(CIO io, bool offline, byte[] codes) : base(io, offline)
         {
-            Place(new Label(), "lbAlarmMode", "Alarm", 0, 3, 80);
-            cboAlarmMode = Place(new ComboBox(), "cboAlarmMode", String.Empty, 85, 0, 110);
+            Place(new Label(), "lbAlarmMode", "Alarm", 10, 3, 80);
+            cboAlarmMode = Place(new ComboBox(), "cboAlarmMode", String.Empty, 95, 0, 110);
             cboAlarmMode.Items.AddRange(new String[] { "Disabled", "Momentary", "Latch" });
-            Place(new Label(), "lbHigh", "High limit", 0, 29, 80);
-            txtHigh = Place(new TextBox(), "txtHigh", String.Empty, 85, 26, 110);
-            Place(new Label(), "lbLow", "Low limit", 0, 55, 80);
-            txtLow = Place(new TextBox(), "txtLow", String.Empty, 85, 52, 110);
-            lbUnit = Place(new Label(), "lbUnit", codes.Length > 0 ? Var.gsRangeCode[codes[0]] : String.Empty, 0, 81, 195);
-            Place(new Button(), "btnAlarmSet", "Set", 200, 0, 90).Click += new EventHandler(btnAlarmSet_Click);
-            Place(new Button(), "btnClearLatch", "Clear Latch", 200, 26, 90).Click += new EventHandler(btnClearLatch_Click);
-            Size = new Size(295, 105);
+            Place(new Label(), "lbHigh", "High limit", 10, 29, 80);
+            txtHigh = Place(new TextBox(), "txtHigh", String.Empty, 95, 26, 110);
+            Place(new Label(), "lbLow", "Low limit", 10, 55, 80);
+            txtLow = Place(new TextBox(), "txtLow", String.Empty, 95, 52, 110);
+            lbUnit = Place(new Label(), "lbUnit", codes.Length > 0 ? Var.gsRangeCode[codes[0]] : String.Empty, 10, 81, 195);
+            Place(new Button(), "btnAlarmSet", "Set", 210, 0, 90).Click += new EventHandler(btnAlarmSet_Click);
+            Place(new Button(), "btnClearLatch", "Clear Latch", 210, 26, 90).Click += new EventHandler(btnClearLatch_Click);
+            Size = new Size(305, 105);
             String high = String.Empty;
             String low = String.Empty;
             int mode = 0;
