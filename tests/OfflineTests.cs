@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using LANNOTRA;
+using ModuleSim;
+using Xunit;
+using static Harness;
+
+public class OfflineTests
+{
+    static String Profile()
+    {
+        String path = Path.GetTempFileName();
+        File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "profile.ini"), path, true);
+        return path;
+    }
+
+    [Fact]
+    public void OfflineSlotKeepsSingleEndedFormatAndComment()
+    {
+        String profile = Profile();
+        frmAI_VC form = Run(Program.Start(new[] { "--offline", profile, "1" }), f => Click(f, "ckSingleEnded"),
+            f => { Choose(f, "cboDataFormat", "% of FSR"); Find<TextBox>(f, "txtComment").Text = "rack 3"; Click(f, "btnSetting"); });
+        Assert.Equal("7017Z [Offline Configuration]", form.Text);
+        String[] lines = File.ReadAllLines(profile);
+        Assert.Subset(lines.ToHashSet(), new[] { "SINGLE_ENDED=24S1", "MODULE_CONFIG=2501080601", "Comment=rack 3" }.ToHashSet());
+        Run(Program.Start(new[] { "--offline", profile, "1" }));
+        Assert.Equal(new[] { "% of FSR", "True", "rack 3" }, Showed("cboDataFormat", "ckSingleEnded.Checked", "txtComment"));
+        Assert.True(Shown.ContainsKey("txtAI19"));
+    }
+
+    [Fact]
+    public void RemoteSlotStoresTheTypeCodeAndWritesItToTheModule()
+    {
+        String profile = Profile();
+        Sim sim = Module("7017R", "B309", 8);
+        String stored = null;
+        Run(Start(sim, "--remote", profile, "2"), f => Choose(f, "cboTypeCode", "[0D]"),
+            f => { stored = File.ReadAllLines(profile).Last(l => l.StartsWith("MODULE_CONFIG")); Choose(f, "cboDataFormat", "% of FSR"); Click(f, "btnSetting"); });
+        Assert.Equal("MODULE_CONFIG=25020D0600", stored);
+        Assert.Equal(new[] { 0x0D, 0x01 }, new int[] { sim.codes[0], sim.FF });
+        Assert.Contains(Messages, m => m.Contains("taken"));
+    }
+
+    [Fact]
+    public void RemoteProtocolChangeSwitchesTheFormatListAndIsWritten()
+    {
+        String profile = Profile();
+        Sim sim = Module("7017R", "B309", 8);
+        String[] formats = null;
+        Run(Start(sim, "--remote", profile, "2"), f => Choose(f, "cboProtocol", "Modbus RTU"),
+            f => { formats = Find<ComboBox>(f, "cboDataFormat").Items.Cast<String>().ToArray(); Choose(f, "cboDataFormat", "2's"); Click(f, "btnSetting"); });
+        Assert.Equal(new[] { "2's complement", "Engineering" }, formats);
+        Assert.Contains("PROTOCOL=24P1", File.ReadAllLines(profile));
+        Assert.Equal(new[] { 1, 0x02 }, new int[] { sim.protocol, sim.FF });
+    }
+
+    [Fact]
+    public void MissingProfileOrSlotSaysWhyAndFails()
+    {
+        StringWriter console = new StringWriter();
+        Console.SetOut(console);
+        Assert.Null(Program.Start(new[] { "--offline", "no-such-profile.ini", "1" }));
+        Assert.Null(Program.Start(new[] { "--offline", Profile(), "9" }));
+        Assert.Contains("No profile no-such-profile.ini", console.ToString());
+        Assert.Contains("has no slot 9", console.ToString());
+    }
+}
