@@ -49,21 +49,18 @@ namespace LANNOTRA
         /// <summary>Alarm mode 0 disabled (@AADA), 1 momentary (@AAEAM), 2 latch (@AAEAL).</summary>
         public static short SetAlarmMode(CIO io, ref CmdDebug debug, int mode)
         {
-            String data = String.Empty;
-            return Protocol.Ask(io, ref debug, "@", mode == 0 ? "DA" : mode == 1 ? "EAM" : "EAL", ref data);
+            return Protocol.Ask(io, ref debug, "@", mode == 0 ? "DA" : mode == 1 ? "EAM" : "EAL");
         }
 
         public static short ClearAlarmLatch(CIO io, ref CmdDebug debug)
         {
-            String data = String.Empty;
-            return Protocol.Ask(io, ref debug, "@", "CA", ref data);
+            return Protocol.Ask(io, ref debug, "@", "CA");
         }
 
         /// <summary>@AAHI / @AALO: the high or low alarm limit.</summary>
         public static short SetAlarmLimit(CIO io, ref CmdDebug debug, bool high, double value)
         {
-            String data = String.Empty;
-            return Protocol.Ask(io, ref debug, "@", (high ? "HI" : "LO") + Protocol.Value(value), ref data);
+            return Protocol.Ask(io, ref debug, "@", (high ? "HI" : "LO") + Protocol.Value(value));
         }
 
         /// <summary>@AARH / @AARL: the high or low alarm limit.</summary>
@@ -88,8 +85,7 @@ namespace LANNOTRA
         /// <summary>#AACi+dd.ddd: outputs the value on AO channel i.</summary>
         public static short SetAO(CIO io, ref CmdDebug debug, int ch, double value)
         {
-            String data = String.Empty;
-            return Protocol.Ask(io, ref debug, "#", "C" + Utility.Hex(ch, 1) + Protocol.Value(value), ref data);
+            return Protocol.Ask(io, ref debug, "#", "C" + Utility.Hex(ch, 1) + Protocol.Value(value));
         }
 
         /// <summary>$AA6Ci: the value AO channel i outputs.</summary>
@@ -111,8 +107,7 @@ namespace LANNOTRA
 
         public static short SetAOTypeCode(CIO io, ref CmdDebug debug, int ch, byte code)
         {
-            String data = String.Empty;
-            return Protocol.Ask(io, ref debug, "$", "TC" + Utility.Hex(ch, 1) + "R" + Utility.Hex(code, 2), ref data);
+            return Protocol.Ask(io, ref debug, "$", "TC" + Utility.Hex(ch, 1) + "R" + Utility.Hex(code, 2));
         }
     }
 }

@@ -20,6 +20,25 @@ namespace LANNOTRA
             return stat;
         }
 
+        /// <summary>Sends prefix + AA + body when only the status matters.</summary>
+        public static short Ask(CIO io, ref CmdDebug debug, String prefix, String body)
+        {
+            String data = String.Empty;
+            return Ask(io, ref debug, prefix, body, ref data);
+        }
+
+        /// <summary>Sends prefix + AA + body and reads the first digits of the data as one hex value.</summary>
+        public static short AskHex(CIO io, ref CmdDebug debug, String prefix, String body, int digits, ref int value)
+        {
+            String data = String.Empty;
+            short stat = Ask(io, ref debug, prefix, body, ref data);
+            if (stat == 0)
+            {
+                value = HexOf(data, 0, digits);
+            }
+            return stat;
+        }
+
         /// <summary>
         /// Online as Ask; for a slot the data of the stored command NAME, past its code and skip
         /// characters, and -1 when the slot has no such command.
@@ -39,10 +58,9 @@ namespace LANNOTRA
         /// <summary>Online as Ask; for a slot stores prefix + body as the command NAME.</summary>
         public static short Change(CIO io, ref CmdDebug debug, String name, String prefix, String body)
         {
-            String data = String.Empty;
             if (io.slotLocate < 0)
             {
-                return Ask(io, ref debug, prefix, body, ref data);
+                return Ask(io, ref debug, prefix, body);
             }
             int index = -1;
             OffLineIO.GetCmd(io.slotLocate, name, ref index);
@@ -111,30 +129,20 @@ namespace LANNOTRA
         /// <summary>~AARD: the response delay in ms.</summary>
         public static short GetResponseDelay(CIO io, ref CmdDebug debug, ref int delay)
         {
-            String data = String.Empty;
-            short stat = Ask(io, ref debug, "~", "RD", ref data);
-            if (stat == 0)
-            {
-                delay = HexOf(data, 0, 2);
-            }
-            return stat;
+            return AskHex(io, ref debug, "~", "RD", 2, ref delay);
         }
 
         public static short SetResponseDelay(CIO io, ref CmdDebug debug, int delay)
         {
-            String data = String.Empty;
-            return Ask(io, ref debug, "~", "RD" + Utility.Hex(delay, 2), ref data);
+            return Ask(io, ref debug, "~", "RD" + Utility.Hex(delay, 2));
         }
 
         /// <summary>$AAB: 1 when the D-Sub connector is off.</summary>
         public static short GetDSubConnector(CIO io, ref CmdDebug debug, ref byte status)
         {
-            String data = String.Empty;
-            short stat = Ask(io, ref debug, "$", "B", ref data);
-            if (stat == 0)
-            {
-                status = (byte)HexOf(data, 0, 1);
-            }
+            int value = 0;
+            short stat = AskHex(io, ref debug, "$", "B", 1, ref value);
+            status = (byte)value;
             return stat;
         }
 
@@ -153,26 +161,18 @@ namespace LANNOTRA
 
         public static short SetDO(CIO io, ref CmdDebug debug, int doValue)
         {
-            String data = String.Empty;
-            return Ask(io, ref debug, "@", Utility.Hex(doValue, 2), ref data);
+            return Ask(io, ref debug, "@", Utility.Hex(doValue, 2));
         }
 
         /// <summary>$AALs: the DI latched at level s (1 high, 0 low).</summary>
         public static short GetDILatch(CIO io, ref CmdDebug debug, int level, ref int latch)
         {
-            String data = String.Empty;
-            short stat = Ask(io, ref debug, "$", "L" + level, ref data);
-            if (stat == 0)
-            {
-                latch = HexOf(data, 0, 2);
-            }
-            return stat;
+            return AskHex(io, ref debug, "$", "L" + level, 2, ref latch);
         }
 
         public static short ClearDILatch(CIO io, ref CmdDebug debug)
         {
-            String data = String.Empty;
-            return Ask(io, ref debug, "$", "C", ref data);
+            return Ask(io, ref debug, "$", "C");
         }
 
         /// <summary>@AARECi: the counter of DI channel i.</summary>
@@ -189,8 +189,7 @@ namespace LANNOTRA
 
         public static short ClearDICounter(CIO io, ref CmdDebug debug, int ch)
         {
-            String data = String.Empty;
-            return Ask(io, ref debug, "@", "CEC" + Utility.Hex(ch, 1), ref data);
+            return Ask(io, ref debug, "@", "CEC" + Utility.Hex(ch, 1));
         }
 
         /// <summary>~AA2: the host watchdog's enable and timeout (0.1 s).</summary>
@@ -208,26 +207,18 @@ namespace LANNOTRA
 
         public static short SetWDT(CIO io, ref CmdDebug debug, bool enable, int timeout)
         {
-            String data = String.Empty;
-            return Ask(io, ref debug, "~", "3" + (enable ? "1" : "0") + Utility.Hex(timeout, 2), ref data);
+            return Ask(io, ref debug, "~", "3" + (enable ? "1" : "0") + Utility.Hex(timeout, 2));
         }
 
         /// <summary>~AA0: the module status; bit 2 set when the host watchdog timed out.</summary>
         public static short GetWDTStatus(CIO io, ref CmdDebug debug, ref int status)
         {
-            String data = String.Empty;
-            short stat = Ask(io, ref debug, "~", "0", ref data);
-            if (stat == 0)
-            {
-                status = HexOf(data, 0, 2);
-            }
-            return stat;
+            return AskHex(io, ref debug, "~", "0", 2, ref status);
         }
 
         public static short ResetWDT(CIO io, ref CmdDebug debug)
         {
-            String data = String.Empty;
-            return Ask(io, ref debug, "~", "1", ref data);
+            return Ask(io, ref debug, "~", "1");
         }
 
         /// <summary>~**: host OK to every module, no reply.</summary>
@@ -239,37 +230,23 @@ namespace LANNOTRA
         /// <summary>$AA8: 1 the LED shows the module's value, 2 the host's.</summary>
         public static short GetLED(CIO io, ref CmdDebug debug, ref int mode)
         {
-            String data = String.Empty;
-            short stat = Ask(io, ref debug, "$", "8", ref data);
-            if (stat == 0)
-            {
-                mode = HexOf(data, 0, 1);
-            }
-            return stat;
+            return AskHex(io, ref debug, "$", "8", 1, ref mode);
         }
 
         public static short SetLED(CIO io, ref CmdDebug debug, int mode)
         {
-            String data = String.Empty;
-            return Ask(io, ref debug, "$", "8" + mode, ref data);
+            return Ask(io, ref debug, "$", "8" + mode);
         }
 
         public static short SendLED(CIO io, ref CmdDebug debug, String value)
         {
-            String data = String.Empty;
-            return Ask(io, ref debug, "$", "9" + value, ref data);
+            return Ask(io, ref debug, "$", "9" + value);
         }
 
         /// <summary>$AAW: the 12 DIP switch bits, switch 1 in bit 0.</summary>
         public static short GetDipSwitch(CIO io, ref CmdDebug debug, ref int bits)
         {
-            String data = String.Empty;
-            short stat = Ask(io, ref debug, "$", "W", ref data);
-            if (stat == 0)
-            {
-                bits = HexOf(data, 0, 3);
-            }
-            return stat;
+            return AskHex(io, ref debug, "$", "W", 3, ref bits);
         }
     }
 }
