@@ -122,9 +122,10 @@ namespace ModuleSim
             return (sum & 0xFF).ToString("X2");
         }
 
+        /// <summary>Switch 1 on a model with DIP switches (ZT): address, format and type code come from them.</summary>
         bool Hardware()
         {
-            return (dip & 1) != 0;
+            return ID.StartsWith("ZT") && (dip & 1) != 0;
         }
 
         int Address()
