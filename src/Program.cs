@@ -126,16 +126,17 @@ namespace LANNOTRA
                 Console.WriteLine("Profile " + profile + " has no slot " + slotText);
                 return null;
             }
+            OffLineIO.Slot stored = OffLineIO.GetSlot(slot);
             io.slotLocate = slot;
             io.isOffline = true;
             if (!io.isRemote)
             {
-                io.netAddress = Convert.ToInt32(OffLineIO.GetSlot(slot).Address, 16);
+                io.netAddress = Convert.ToInt32(stored.Address, 16);
             }
-            io.module = IOModule.Create(OffLineIO.GetSlot(slot).ID, OffLineIO.GetSlot(slot).Firmware);
+            io.module = IOModule.Create(stored.ID, stored.Firmware);
             if (io.module == null)
             {
-                Console.WriteLine("Module " + OffLineIO.GetSlot(slot).ID + " is not in the model table");
+                Console.WriteLine("Module " + stored.ID + " is not in the model table");
                 return null;
             }
             Protocol.GetConfig(io, ref debug, ref io.TT, ref cc, ref io.FF);
