@@ -53,15 +53,11 @@ namespace LANNOTRA
             Size = new Size((count + 9) / 10 * 320, Math.Min((int)count, 10) * 26);
         }
 
-        /// <summary>Reads the code of one channel (the module's code for a slot that keeps none).</summary>
+        /// <summary>Reads the code of one channel.</summary>
         public short GetChTypeCode(short ch)
         {
             CmdDebug debug = new CmdDebug("GetChTypeCode");
             short stat = AIProtocol.GetChTypeCode(io, ref debug, ch, ref codes[ch]);
-            if (stat != 0 && offline)
-            {
-                codes[ch] = io.TT;
-            }
             ShowCode(ch);
             return stat;
         }

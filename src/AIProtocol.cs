@@ -12,11 +12,16 @@ namespace LANNOTRA
             return Protocol.Ask(io, ref debug, "#", String.Empty, ref data);
         }
 
-        /// <summary>$AA8Ci: the type code of channel i (stored as CH_TYPE_i in a slot).</summary>
+        /// <summary>$AA8Ci: the type code of channel i (OffLineIO.ChTypeCode in a slot).</summary>
         public static short GetChTypeCode(CIO io, ref CmdDebug debug, int ch, ref byte code)
         {
+            if (io.slotLocate >= 0)
+            {
+                code = (byte)OffLineIO.ChTypeCode(io.slotLocate, ch);
+                return 0;
+            }
             String data = String.Empty;
-            short stat = Protocol.Read(io, ref debug, "CH_TYPE_" + ch, 1, "$", "8C" + Utility.Hex(ch, 1), ref data);
+            short stat = Protocol.Ask(io, ref debug, "$", "8C" + Utility.Hex(ch, 1), ref data);
             if (stat == 0)
             {
                 code = (byte)Protocol.HexOf(data, data.IndexOf('R') + 1, 2);

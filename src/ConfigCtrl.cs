@@ -25,6 +25,8 @@ namespace LANNOTRA
         public ConfigCtrl(CIO io, bool offline, bool supportParity, bool supportDelay, bool supportModbusEngineer, bool supportModuleTypeCode) : base(io, offline)
         {
             this.supportModuleTypeCode = supportModuleTypeCode;
+            // Online in auto-configuration mode the settings are shown read-only, as the form's own.
+            Enabled = offline || !io.module.autoConfig;
             Location = new Point(270, 8);
             Size = new Size(260, 175);
             int y = 0;
@@ -79,7 +81,7 @@ namespace LANNOTRA
             loading = true;
             io.TT = tt;
             io.FF = ff;
-            txtAddress.Text = Utility.Hex(io.netAddress, 2);
+            txtAddress.Text = io.slotLocate < 0 ? Utility.Hex(io.netAddress, 2) : OffLineIO.GetSlot(io.slotLocate).Address;
             cboBaud.SelectedIndex = Math.Max(0, Math.Min((useCC & 0x3F) - 3, baudRates.Length - 1));
             if (cboParity != null)
             {
@@ -112,6 +114,12 @@ namespace LANNOTRA
         {
             CmdDebug debug = new CmdDebug("UpdateModuleConfig");
             byte tt = supportModuleTypeCode ? typeCode : io.TT;
+            byte ff = 0;
+            if (!supportModuleTypeCode)
+            {
+                // Without a module-wide code, the type code the module reports now: FF while its channels differ.
+                Protocol.GetConfig(io, ref debug, ref tt, ref useCC, ref ff);
+            }
             byte cc = (byte)((cboParity != null ? cboParity.SelectedIndex << 6 : useCC & 0xC0) | (cboBaud.SelectedIndex + 3));
             bool wasChecksum = io.checksum;
             SetFFBit(6, (byte)(ckChecksum.Checked ? 1 : 0));

@@ -94,21 +94,57 @@ namespace LANNOTRA
             return index < 0 ? String.Empty : cmds[index][1];
         }
 
-        /// <summary>Stores code + data as command NAME at index (-1 appends and sets index), then saves.</summary>
+        /// <summary>
+        /// Stores code + data as command NAME at index (-1 appends and sets index), then saves. A
+        /// MODULE_CONFIG sets the slot's address, and as on the module its type code puts every
+        /// channel at that code, or with FF keeps each channel's code in a CH_TYPE entry.
+        /// </summary>
         public static void SetCmd(CIO io, int netAddress, int slot, ref int index, String code, String name, String data)
         {
             Slot s = GetSlot(slot);
-            s.Address = Utility.Hex(netAddress, 2);
+            if (name == "MODULE_CONFIG")
+            {
+                s.Address = data.Substring(0, 2);
+                int tt = Protocol.HexOf(data, 2, 2);
+                for (int ch = 0; ch < io.module.aiCh; ch++)
+                {
+                    int chIndex = -1;
+                    GetCmd(slot, "CH_TYPE_" + ch, ref chIndex);
+                    int chCode = tt != 0xFF ? tt : ChTypeCode(slot, ch);
+                    if ((chIndex >= 0 || tt == 0xFF) && chCode != 0xFF)
+                    {
+                        Store(s, ref chIndex, "CH_TYPE_" + ch, "247C" + Utility.Hex(ch, 1) + "R" + Utility.Hex(chCode, 2));
+                    }
+                }
+            }
+            Store(s, ref index, name, code + data);
+            Save();
+        }
+
+        static void Store(Slot s, ref int index, String name, String value)
+        {
             if (index < 0)
             {
-                s.Cmds.Add(new String[] { name, code + data });
+                s.Cmds.Add(new String[] { name, value });
                 index = s.Cmds.Count - 1;
             }
             else
             {
-                s.Cmds[index] = new String[] { name, code + data };
+                s.Cmds[index] = new String[] { name, value };
             }
-            Save();
+        }
+
+        /// <summary>The type code of channel ch in the slot: its CH_TYPE entry, else the MODULE_CONFIG code (FF without one).</summary>
+        public static int ChTypeCode(int slot, int ch)
+        {
+            int index = -1;
+            String cmd = GetCmd(slot, "CH_TYPE_" + ch, ref index);
+            if (index >= 0)
+            {
+                return Protocol.HexOf(cmd, cmd.IndexOf('R') + 1, 2);
+            }
+            cmd = GetCmd(slot, "MODULE_CONFIG", ref index);
+            return index < 0 ? 0xFF : Protocol.HexOf(cmd, 4, 2);
         }
 
         public static void ChangeSingle_DifferentConfigCmd(CIO io, bool singleEnded)

@@ -35,6 +35,8 @@ namespace LANNOTRA
         /// </summary>
         public static void Run(Form form)
         {
+            Application.ThreadException -= Raised;
+            Application.ThreadException += Raised;
             form.Show();
             while (!form.IsDisposed)
             {
@@ -104,6 +106,15 @@ namespace LANNOTRA
                 Console.WriteLine("Cannot open " + list[0] + ": " + ex.Message);
                 return null;
             }
+        }
+
+        /// <summary>
+        /// An exception in one of the window's event handlers goes to the window's own exception
+        /// path, which shows it; the window stays open.
+        /// </summary>
+        static void Raised(object sender, System.Threading.ThreadExceptionEventArgs e)
+        {
+            EventCenter.Raise(e.Exception.Message, e.Exception.GetType().Name);
         }
 
         static void Opened(String id, IntPtr handle)

@@ -100,6 +100,15 @@ namespace LANNOTRA
                 cc = (byte)HexOf(data, 2, 2);
                 ff = (byte)HexOf(data, 4, 2);
             }
+            if (stat == 0 && io.slotLocate >= 0)
+            {
+                // A slot answers as the module does: the code its channels share, FF while they differ.
+                tt = (byte)OffLineIO.ChTypeCode(io.slotLocate, 0);
+                for (int ch = 1; ch < io.module.aiCh; ch++)
+                {
+                    tt = OffLineIO.ChTypeCode(io.slotLocate, ch) == tt ? tt : (byte)0xFF;
+                }
+            }
             return stat;
         }
 

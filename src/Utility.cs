@@ -7,7 +7,7 @@ namespace LANNOTRA
     /// </summary>
     public static class Utility
     {
-        public static String assemName = Assembly.GetExecutingAssembly().GetName().Name;
+        public static String assemName = "Utility";
         public static String assemVer = Assembly.GetExecutingAssembly().GetName().Version.ToString();
         /// <summary>While true, CIO keeps the last command and reply of each command name.</summary>
         public static bool LogProtocol;

@@ -28,7 +28,9 @@ namespace LANNOTRA
             lbUnit = Place(new Label(), "lbUnit", codes.Length > 0 ? Var.gsRangeCode[codes[0]] : String.Empty, 10, 81, 195);
             Place(new Button(), "btnAlarmSet", "Set", 210, 0, 90).Click += new EventHandler(btnAlarmSet_Click);
             Place(new Button(), "btnClearLatch", "Clear Latch", 210, 26, 90).Click += new EventHandler(btnClearLatch_Click);
-            Size = new Size(305, 105);
+            // As high as the AI rows beside it (26 px each, moved 20 px down by the form), so that
+            // what is placed below it clears them.
+            Size = new Size(305, Math.Max(105, Math.Min((int)io.module.aiCh, 10) * 26 + 25));
             String high = String.Empty;
             String low = String.Empty;
             int mode = 0;

@@ -35,6 +35,16 @@ public class AITests
     }
 
     [Fact]
+    public void SetKeepsTheChannelCodesOfAModelWithoutAModuleWideCode()
+    {
+        Sim sim = Module("7017Z", "B405", 10);
+        sim.singleEnded = true;
+        Run(Start(sim), f => Choose(f, "cboAIType12", "[09]"), f => { Choose(f, "cboDataFormat", "% of FSR"); Click(f, "btnSetting"); }, f => { });
+        Assert.Equal(new[] { 0x09, 0x08, 0x01 }, new[] { sim.codes[12], sim.codes[0], sim.FF & 0x03 });
+        Assert.StartsWith("[09]", Shown["cboAIType12"]);
+    }
+
+    [Fact]
     public void SingleEndedSwitchesTheChannelCount()
     {
         Sim sim = Module("7017Z", "B309", 10);

@@ -71,6 +71,25 @@ public class ConfigurationTests
     }
 
     [Fact]
+    public void MistypedNumberShowsTheExceptionAndTheWindowGoesOn()
+    {
+        Sim sim = Module("7017", "C104", 8);
+        Run(Start(sim), f => { Find<TextBox>(f, "txtAddress").Text = ""; Find<Button>(f, "btnSetting").Focus(); SendKeys.Send(" "); },
+            f => sim.ai[0] = 0.5, f => Page(f, "tbAI"), f => { });
+        Assert.Contains(Messages, m => m.StartsWith("ArgumentOutOfRangeException"));
+        Assert.Equal("+05.000", Shown["txtAI0"]);
+    }
+
+    [Fact]
+    public void AutoConfigurationShowsEverySettingReadOnly()
+    {
+        Sim sim = Module("7017", "C104", 8);
+        String[] editable = null;
+        Run(Start(sim, "--autoconfig"), f => editable = new[] { "txtAddress", "cboBaud", "cboParity", "ckChecksum", "cboProtocol", "cboDataFormat", "btnSetting" }.Where(n => Find<Control>(f, n).Enabled).ToArray());
+        Assert.Empty(editable);
+    }
+
+    [Fact]
     public void EventLogListsClearsAndSavesCommands()
     {
         Sim sim = Module("7017", "C104", 8);
@@ -98,6 +117,7 @@ public class ConfigurationTests
         Utility.LogProtocol = false;
         Assert.False(afterExit);
         Assert.Contains("AICtrl.dll Version :", Shown["lstAbout"]);
+        Assert.Equal(Shown["lstAbout"].Split('\n').Distinct(), Shown["lstAbout"].Split('\n'));
         Assert.Contains("7017R,UpdateAI,#01,>", File.ReadAllText(csv));
         Assert.Contains("7017R", File.ReadAllLines(Path.Combine(Document.logPath, "ModbusRegisterSupportModuleList.txt")));
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using LANNOTRA;
@@ -39,6 +40,18 @@ public class DigitalTests
         Assert.Equal("DO1 alarmTrueTrueFalse", seen);
         Assert.Equal(0x01, sim.doValue);
         Assert.Equal(new[] { 5.0, -5.0 }, new[] { sim.high, sim.low });
+    }
+
+    [Fact]
+    public void DOBoxesOf87002ClearTheAIRowsAndSetTheDO()
+    {
+        Sim sim = Module("87002", "B100", 8, 4, 4);
+        Rectangle rows = Rectangle.Empty, boxes = Rectangle.Empty, page = Rectangle.Empty;
+        Run(Start(sim), f => { Page(f, "tbAI"); rows = Find<Control>(f, "txtAI7").Parent.Bounds; boxes = Find<Control>(f, "ckDO3").Parent.Bounds; page = Find<Control>(f, "tbAI").ClientRectangle; },
+            f => { Click(f, "ckDO0"); Click(f, "ckDO2"); }, f => { });
+        Assert.False(rows.IntersectsWith(boxes));
+        Assert.True(page.Contains(boxes));
+        Assert.Equal(0x05, sim.doValue);
     }
 
     [Fact]

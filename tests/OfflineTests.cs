@@ -31,6 +31,41 @@ public class OfflineTests
     }
 
     [Fact]
+    public void SlotWithMixedChannelCodesKeepsItsEditsAndAModuleWideCodeSetsEveryChannel()
+    {
+        String profile = Profile();
+        Run(Program.Start(new[] { "--offline", profile, "2" }), f => Choose(f, "cboAIType3", "[0D]"),
+            f => { Choose(f, "cboDataFormat", "% of FSR"); Click(f, "btnSetting"); }, f => { });
+        Assert.Subset(File.ReadAllLines(profile).ToHashSet(), new[] { "MODULE_CONFIG=2502FF0601", "CH_TYPE_3=247C3R0D" }.ToHashSet());
+        Assert.Equal("% of FSR[FF]", Shown["cboDataFormat"] + Shown["cboTypeCode"].Substring(0, 4));
+        String restarted = null;
+        Run(Program.Start(new[] { "--offline", profile, "2" }),
+            f => { restarted = Text(f, "cboDataFormat") + Text(f, "cboTypeCode").Substring(0, 4) + Text(f, "cboAIType3").Substring(0, 4); Choose(f, "cboTypeCode", "[08]"); Click(f, "btnSetting"); });
+        Assert.Equal("% of FSR[FF][0D]", restarted);
+        Assert.Equal(8, File.ReadAllLines(profile).Count(l => l.StartsWith("CH_TYPE_") && l.EndsWith("R08")));
+    }
+
+    [Fact]
+    public void RemoteWriteLeavesTheModuleWithTheSlotsAddressAndChannelCodes()
+    {
+        String profile = Profile();
+        Sim sim = Module("7017R", "B309", 8);
+        sim.codes[5] = 0x0A;
+        Run(Start(sim, "--remote", profile, "2"), f => Choose(f, "cboAIType3", "[0D]"), f => { Choose(f, "cboDataFormat", "2's"); Click(f, "btnSetting"); });
+        Assert.Equal(new byte[] { 8, 8, 8, 0x0D, 8, 8, 8, 8 }, sim.codes.Take(8).ToArray());
+        Assert.Equal(new[] { 0x02, 0x02 }, new[] { sim.FF & 0x03, sim.address });
+    }
+
+    [Fact]
+    public void OfflineAddressIsKept()
+    {
+        String profile = Profile();
+        Run(Program.Start(new[] { "--offline", profile, "2" }), f => { Find<TextBox>(f, "txtAddress").Text = "05"; Click(f, "btnSetting"); });
+        Run(Program.Start(new[] { "--offline", profile, "2" }));
+        Assert.Equal("05", Shown["txtAddress"]);
+    }
+
+    [Fact]
     public void RemoteSlotStoresTheTypeCodeAndWritesItToTheModule()
     {
         String profile = Profile();
