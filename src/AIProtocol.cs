@@ -20,18 +20,36 @@ namespace LANNOTRA
                 code = (byte)OffLineIO.ChTypeCode(io.slotLocate, ch);
                 return 0;
             }
-            String data = String.Empty;
-            short stat = Protocol.Ask(io, ref debug, "$", "8C" + Utility.Hex(ch, 1), ref data);
-            if (stat == 0)
-            {
-                code = (byte)Protocol.HexOf(data, data.IndexOf('R') + 1, 2);
-            }
-            return stat;
+            return AskTypeCode(io, ref debug, "8C" + Utility.Hex(ch, 1), ref code);
         }
 
         public static short SetChTypeCode(CIO io, ref CmdDebug debug, int ch, byte code)
         {
-            return Protocol.Change(io, ref debug, "CH_TYPE_" + ch, "$", "7C" + Utility.Hex(ch, 1) + "R" + Utility.Hex(code, 2));
+            return Protocol.Change(io, ref debug, "CH_TYPE_" + ch, "$", "7" + TypeCodeBody(ch, code));
+        }
+
+        /// <summary>$AA + body, answered "CiRrr": rr is the type code.</summary>
+        static short AskTypeCode(CIO io, ref CmdDebug debug, String body, ref byte code)
+        {
+            String data = String.Empty;
+            short stat = Protocol.Ask(io, ref debug, "$", body, ref data);
+            if (stat == 0)
+            {
+                code = TypeCodeOf(data);
+            }
+            return stat;
+        }
+
+        /// <summary>The type code rr of "CiRrr", a reply or a stored command.</summary>
+        public static byte TypeCodeOf(String data)
+        {
+            return (byte)Protocol.HexOf(data, data.IndexOf('R') + 1, 2);
+        }
+
+        /// <summary>"CiRrr": channel i at type code rr.</summary>
+        static String TypeCodeBody(int ch, byte code)
+        {
+            return "C" + Utility.Hex(ch, 1) + "R" + Utility.Hex(code, 2);
         }
 
         /// <summary>$AAS: 1 single-ended, 0 differential (SINGLE_ENDED in a slot).</summary>
@@ -101,18 +119,12 @@ namespace LANNOTRA
 
         public static short GetAOTypeCode(CIO io, ref CmdDebug debug, int ch, ref byte code)
         {
-            String data = String.Empty;
-            short stat = Protocol.Ask(io, ref debug, "$", "TC" + Utility.Hex(ch, 1), ref data);
-            if (stat == 0)
-            {
-                code = (byte)Protocol.HexOf(data, data.IndexOf('R') + 1, 2);
-            }
-            return stat;
+            return AskTypeCode(io, ref debug, "TC" + Utility.Hex(ch, 1), ref code);
         }
 
         public static short SetAOTypeCode(CIO io, ref CmdDebug debug, int ch, byte code)
         {
-            return Protocol.Ask(io, ref debug, "$", "TC" + Utility.Hex(ch, 1) + "R" + Utility.Hex(code, 2));
+            return Protocol.Ask(io, ref debug, "$", "T" + TypeCodeBody(ch, code));
         }
     }
 }

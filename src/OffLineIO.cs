@@ -106,6 +106,7 @@ namespace LANNOTRA
             {
                 s.Address = data.Substring(0, 2);
                 int tt = Protocol.HexOf(data, 2, 2);
+                CmdDebug debug = new CmdDebug("SetCmd");
                 for (int ch = 0; ch < io.module.aiCh; ch++)
                 {
                     int chIndex = -1;
@@ -113,25 +114,20 @@ namespace LANNOTRA
                     int chCode = tt != 0xFF ? tt : ChTypeCode(slot, ch);
                     if ((chIndex >= 0 || tt == 0xFF) && chCode != 0xFF)
                     {
-                        Store(s, ref chIndex, "CH_TYPE_" + ch, "247C" + Utility.Hex(ch, 1) + "R" + Utility.Hex(chCode, 2));
+                        AIProtocol.SetChTypeCode(io, ref debug, ch, (byte)chCode);
                     }
                 }
             }
-            Store(s, ref index, name, code + data);
-            Save();
-        }
-
-        static void Store(Slot s, ref int index, String name, String value)
-        {
             if (index < 0)
             {
-                s.Cmds.Add(new String[] { name, value });
+                s.Cmds.Add(new String[] { name, code + data });
                 index = s.Cmds.Count - 1;
             }
             else
             {
-                s.Cmds[index] = new String[] { name, value };
+                s.Cmds[index] = new String[] { name, code + data };
             }
+            Save();
         }
 
         /// <summary>The type code of channel ch in the slot: its CH_TYPE entry, else the MODULE_CONFIG code (FF without one).</summary>
@@ -141,7 +137,7 @@ namespace LANNOTRA
             String cmd = GetCmd(slot, "CH_TYPE_" + ch, ref index);
             if (index >= 0)
             {
-                return Protocol.HexOf(cmd, cmd.IndexOf('R') + 1, 2);
+                return AIProtocol.TypeCodeOf(cmd);
             }
             cmd = GetCmd(slot, "MODULE_CONFIG", ref index);
             return index < 0 ? 0xFF : Protocol.HexOf(cmd, 4, 2);
