@@ -12,10 +12,9 @@ namespace LANNOTRA
     public partial class frmAI_VC : System.Windows.Forms.Form
     {
         /// <summary>
-        /// Static, so every open instance of this form shares the module passed to the most recent
-        /// constructor.
+        /// The module passed to this form's constructor.
         /// </summary>
-        static CIO gIO;
+        CIO gIO;
         private System.Windows.Forms.Label lbSingleEnd;
         private System.Windows.Forms.StatusBar statusBar;
         private System.Windows.Forms.CheckBox ckSingleEnded;
@@ -156,7 +155,7 @@ namespace LANNOTRA
                 }
                 else
                 {
-                    if (this.Firmware >= 0xB209 || ID == "7002" || ID == "87002" || ID == "2002" || ID == "7017HL" || ID.IndexOf("tAD") >= 0)
+                    if (this.Firmware >= 0xB209 || ID == "7002" || ID == "87002" || ID == "2002" || ID == "7017HL" || ID.IndexOf("tAD") >= 0 || ID.Substring(0, 2) == "XV" || ID.IndexOf("ZT") >= 0)
                     {
                         supportModbusEngineer = true;
                         this.cboDataFormat.Items.Add(Var.formatString[2]);
@@ -262,7 +261,7 @@ namespace LANNOTRA
             {
                 supportDelay = true;
             }
-            if (intFirmware >= 209 || strID.IndexOf("02") >= 0)
+            if (intFirmware >= 0xB209 || strID.IndexOf("02") >= 0)
             {
                 supportModbusEngineer = true;
             }
@@ -650,6 +649,7 @@ namespace LANNOTRA
                 }
                 else if (this.ID == "tAD8C")
                 {
+                    supportChannelTypeCode = new byte[3];
                     supportChannelTypeCode[0] = (byte)0x07;
                     supportChannelTypeCode[1] = (byte)0x0D;
                     supportChannelTypeCode[2] = (byte)0x1A;

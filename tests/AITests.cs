@@ -59,7 +59,8 @@ public class AITests
     {
         Sim sim = Module("7017D", "B309", 8);
         String before = null;
-        Run(Start(sim), f => { before = Text(f, "txtDSub"); sim.dsub = 1; }, f => { });
+        // A second window for another module opened meanwhile leaves this one on its own module.
+        Run(Start(sim), f => { before = Text(f, "txtDSub"); new frmAI_VC(Start(Module("7017D", "B309", 8)), false).Dispose(); sim.dsub = 1; }, f => { });
         Assert.Equal(new[] { "Connected", "Disconnected" }, new[] { before, Shown["txtDSub"] });
     }
 

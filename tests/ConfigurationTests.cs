@@ -35,6 +35,8 @@ public class ConfigurationTests
         Run(Start(sim));
         Assert.Equal(new[] { "% of FSR", "Fast Mode", "50Hz" }, Showed("cboDataFormat", "cboFastMode", "cboInputFilter"));
         Assert.StartsWith("[0D]", Shown["cboTypeCode"]);
+        // Before firmware B209 the module has no Modbus engineering format, and no protocol row.
+        Assert.False(Shown.ContainsKey("cboProtocol"));
     }
 
     [Fact]

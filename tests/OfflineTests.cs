@@ -89,6 +89,14 @@ public class OfflineTests
         Assert.Equal(new[] { "2's complement", "Engineering" }, formats);
         Assert.Contains("PROTOCOL=24P1", File.ReadAllLines(profile));
         Assert.Equal(new[] { 1, 0x02 }, new int[] { sim.protocol, sim.FF });
+        // XV models list the engineering format with Modbus whatever their firmware.
+        File.AppendAllText(profile, "[3]\nID=XV308\nFirmware=B100\nMODULE_CONFIG=2501080600\nPROTOCOL=24P0\n");
+        sim = Module("XV308", "B100", 8, 4, 4);
+        Run(Start(sim, "--remote", profile, "3"), f => Choose(f, "cboProtocol", "Modbus RTU"),
+            f => { formats = Find<ComboBox>(f, "cboDataFormat").Items.Cast<String>().ToArray(); Click(f, "btnSetting"); });
+        Assert.Equal(new[] { "2's complement", "Engineering" }, formats);
+        Assert.Equal(new[] { 1, 0x00 }, new int[] { sim.protocol, sim.FF & 0x03 });
+        Assert.Equal("Engineering", Shown["cboDataFormat"]);
     }
 
     [Fact]
