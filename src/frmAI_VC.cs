@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Reflection;
@@ -376,9 +375,9 @@ namespace LANNOTRA
                 else
                 {
                     supportChannelTypeCode = new byte[3];
-                    supportChannelTypeCode[0] = (byte)7;
-                    supportChannelTypeCode[1] = (byte)13;
-                    supportChannelTypeCode[2] = (byte)26;
+                    supportChannelTypeCode[0] = 7;
+                    supportChannelTypeCode[1] = 13;
+                    supportChannelTypeCode[2] = 26;
                 }
 
                 this.ioConfig = new ConfigCtrl(gIO, OfflineFlag, supportParity, supportDelay, supportModbusEngineer, supportModuleTypeCode);
@@ -614,10 +613,10 @@ namespace LANNOTRA
                 if (this.ID == "tAD5")
                 {
                     supportChannelTypeCode = new byte[4];
-                    supportChannelTypeCode[0] = (byte)0x05;
-                    supportChannelTypeCode[1] = (byte)0x08;
-                    supportChannelTypeCode[2] = (byte)0x09;
-                    supportChannelTypeCode[3] = (byte)0x0A;
+                    supportChannelTypeCode[0] = 0x05;
+                    supportChannelTypeCode[1] = 0x08;
+                    supportChannelTypeCode[2] = 0x09;
+                    supportChannelTypeCode[3] = 0x0A;
                     cboTypeCode.Items.Add("[" + Utility.Hex(0x05, 2) + "] " + Var.gsRangeCode[5]);
                     cboTypeCode.Items.Add("[" + Utility.Hex(0x08, 2) + "] " + Var.gsRangeCode[8]);
                     cboTypeCode.Items.Add("[" + Utility.Hex(0x09, 2) + "] " + Var.gsRangeCode[9]);
@@ -626,9 +625,9 @@ namespace LANNOTRA
                 else if (this.ID == "tAD5C")
                 {
                     supportChannelTypeCode = new byte[3];
-                    supportChannelTypeCode[0] = (byte)0x07;
-                    supportChannelTypeCode[1] = (byte)0x0D;
-                    supportChannelTypeCode[2] = (byte)0x1A;
+                    supportChannelTypeCode[0] = 0x07;
+                    supportChannelTypeCode[1] = 0x0D;
+                    supportChannelTypeCode[2] = 0x1A;
                     cboTypeCode.Items.Add("[" + Utility.Hex(0x07, 2) + "] " + Var.gsRangeCode[7]);
                     cboTypeCode.Items.Add("[" + Utility.Hex(0x0D, 2) + "] " + Var.gsRangeCode[13]);
                     cboTypeCode.Items.Add("[" + Utility.Hex(0x1A, 2) + "] " + Var.gsRangeCode[26]);
@@ -636,11 +635,11 @@ namespace LANNOTRA
                 else if (this.ID == "tAD8")
                 {
                     supportChannelTypeCode = new byte[5];
-                    supportChannelTypeCode[0] = (byte)0x05;
-                    supportChannelTypeCode[1] = (byte)0x08;
-                    supportChannelTypeCode[2] = (byte)0x09;
-                    supportChannelTypeCode[3] = (byte)0x0A;
-                    supportChannelTypeCode[4] = (byte)0x0B;
+                    supportChannelTypeCode[0] = 0x05;
+                    supportChannelTypeCode[1] = 0x08;
+                    supportChannelTypeCode[2] = 0x09;
+                    supportChannelTypeCode[3] = 0x0A;
+                    supportChannelTypeCode[4] = 0x0B;
                     cboTypeCode.Items.Add("[" + Utility.Hex(0x05, 2) + "] " + Var.gsRangeCode[5]);
                     cboTypeCode.Items.Add("[" + Utility.Hex(0x08, 2) + "] " + Var.gsRangeCode[8]);
                     cboTypeCode.Items.Add("[" + Utility.Hex(0x09, 2) + "] " + Var.gsRangeCode[9]);
@@ -650,9 +649,9 @@ namespace LANNOTRA
                 else if (this.ID == "tAD8C")
                 {
                     supportChannelTypeCode = new byte[3];
-                    supportChannelTypeCode[0] = (byte)0x07;
-                    supportChannelTypeCode[1] = (byte)0x0D;
-                    supportChannelTypeCode[2] = (byte)0x1A;
+                    supportChannelTypeCode[0] = 0x07;
+                    supportChannelTypeCode[1] = 0x0D;
+                    supportChannelTypeCode[2] = 0x1A;
                     cboTypeCode.Items.Add("[" + Utility.Hex(0x07, 2) + "] " + Var.gsRangeCode[7]);
                     cboTypeCode.Items.Add("[" + Utility.Hex(0x0D, 2) + "] " + Var.gsRangeCode[13]);
                     cboTypeCode.Items.Add("[" + Utility.Hex(0x1A, 2) + "] " + Var.gsRangeCode[26]);
@@ -675,13 +674,13 @@ namespace LANNOTRA
                     for (byte j = 7; j <= 13; j++)
                     {
                         supportChannelTypeCode[j - 7] = j;
-                        cboTypeCode.Items.Add("[" + Utility.Hex(j, 2) + "] " + Var.gsRangeCode[j].ToString());
+                        cboTypeCode.Items.Add("[" + Utility.Hex(j, 2) + "] " + Var.gsRangeCode[j]);
                     }
                     supportChannelTypeCode[7] = 0x1A;
-                    cboTypeCode.Items.Add("[" + Utility.Hex(0x1A, 2) + "] " + Var.gsRangeCode[0x1A].ToString());
+                    cboTypeCode.Items.Add("[" + Utility.Hex(0x1A, 2) + "] " + Var.gsRangeCode[0x1A]);
                     // 0xFF is offered in the combo but is not in supportChannelTypeCode.
                     // btnSetting_Click and RunMonitor treat it apart from the other codes.
-                    cboTypeCode.Items.Add("[" + Utility.Hex(0xFF, 2) + "] " + Var.gsRangeCode[0xFF].ToString());
+                    cboTypeCode.Items.Add("[" + Utility.Hex(0xFF, 2) + "] " + Var.gsRangeCode[0xFF]);
 
                     // hasWDT still holds its default false at this point in ConfigID, so no
                     // WDTCtrl is created.
@@ -698,18 +697,18 @@ namespace LANNOTRA
                         if (this.Firmware >= 0xB202 || this.Firmware == 0)
                         {
                             supportChannelTypeCode = new byte[3];
-                            supportChannelTypeCode[0] = (byte)0x07;
-                            supportChannelTypeCode[1] = (byte)0x0D;
-                            supportChannelTypeCode[2] = (byte)0x1A;
-                            cboTypeCode.Items.Add("[" + Utility.Hex(0x07, 2) + "] " + Var.gsRangeCode[7].ToString());
-                            cboTypeCode.Items.Add("[" + Utility.Hex(0x0D, 2) + "] " + Var.gsRangeCode[13].ToString());
-                            cboTypeCode.Items.Add("[" + Utility.Hex(0x1A, 2) + "] " + Var.gsRangeCode[0x1A].ToString());
+                            supportChannelTypeCode[0] = 0x07;
+                            supportChannelTypeCode[1] = 0x0D;
+                            supportChannelTypeCode[2] = 0x1A;
+                            cboTypeCode.Items.Add("[" + Utility.Hex(0x07, 2) + "] " + Var.gsRangeCode[7]);
+                            cboTypeCode.Items.Add("[" + Utility.Hex(0x0D, 2) + "] " + Var.gsRangeCode[13]);
+                            cboTypeCode.Items.Add("[" + Utility.Hex(0x1A, 2) + "] " + Var.gsRangeCode[0x1A]);
                         }
                         else
                         {
                             supportChannelTypeCode = new byte[1];
-                            supportChannelTypeCode[0] = (byte)0x0D;
-                            cboTypeCode.Items.Add("[" + Utility.Hex(0x0D, 2) + "] " + Var.gsRangeCode[13].ToString());
+                            supportChannelTypeCode[0] = 0x0D;
+                            cboTypeCode.Items.Add("[" + Utility.Hex(0x0D, 2) + "] " + Var.gsRangeCode[13]);
                         }
                     }
                     else if (ID.IndexOf("ML") >= 0 || ID.IndexOf("E5") >= 0)
@@ -717,16 +716,16 @@ namespace LANNOTRA
                         if (this.Firmware >= 0xb108 || this.Firmware == 0)
                         {
                             supportChannelTypeCode = new byte[2];
-                            supportChannelTypeCode[0] = (byte)0x08;
-                            supportChannelTypeCode[1] = (byte)0x1B;
-                            cboTypeCode.Items.Add("[" + Utility.Hex(0x08, 2) + "] " + Var.gsRangeCode[8].ToString());
-                            cboTypeCode.Items.Add("[" + Utility.Hex(0x1B, 2) + "] " + Var.gsRangeCode[27].ToString());
+                            supportChannelTypeCode[0] = 0x08;
+                            supportChannelTypeCode[1] = 0x1B;
+                            cboTypeCode.Items.Add("[" + Utility.Hex(0x08, 2) + "] " + Var.gsRangeCode[8]);
+                            cboTypeCode.Items.Add("[" + Utility.Hex(0x1B, 2) + "] " + Var.gsRangeCode[27]);
                         }
                         else
                         {
                             supportChannelTypeCode = new byte[2];
-                            supportChannelTypeCode[0] = (byte)0x1B;
-                            supportChannelTypeCode[1] = (byte)0x1C;
+                            supportChannelTypeCode[0] = 0x1B;
+                            supportChannelTypeCode[1] = 0x1C;
                             for (int i = 0x1b; i <= 0x1c; i++)
                             {
                                 cboTypeCode.Items.Add("[" + Utility.Hex(i, 2) + "] " + Var.gsRangeCode[i]);
@@ -736,8 +735,8 @@ namespace LANNOTRA
                     else if (ID.IndexOf("A5") >= 0)
                     {
                         supportChannelTypeCode = new byte[2];
-                        supportChannelTypeCode[0] = (byte)0x1B;
-                        supportChannelTypeCode[1] = (byte)0x1C;
+                        supportChannelTypeCode[0] = 0x1B;
+                        supportChannelTypeCode[1] = 0x1C;
                         for (int i = 0x1b; i <= 0x1C; i++)
                         {
                             cboTypeCode.Items.Add("[" + Utility.Hex(i, 2) + "] " + Var.gsRangeCode[i]);
@@ -749,7 +748,7 @@ namespace LANNOTRA
                         for (byte j = 8; j <= 12; j++)
                         {
                             supportChannelTypeCode[j - 8] = j;
-                            cboTypeCode.Items.Add("[" + Utility.Hex(j, 2) + "] " + Var.gRMSRangeCode[j].ToString());
+                            cboTypeCode.Items.Add("[" + Utility.Hex(j, 2) + "] " + Var.gRMSRangeCode[j]);
                         }
                     }
                     else if (ID == "87017R" && this.Firmware >= 0xF300)
@@ -1000,7 +999,7 @@ namespace LANNOTRA
             }
             if (protocol < 1)
             {
-                this.cboDataFormat.SelectedIndex = (gIO.FF) & 0x03;
+                this.cboDataFormat.SelectedIndex = gIO.FF & 0x03;
             }
             else
             {
@@ -1016,12 +1015,12 @@ namespace LANNOTRA
                     cboDataFormat.SelectedIndex = 0;
                 }
             }
-            useDataFormat = (short)((gIO.FF) & 0x03);
-            this.cboFastMode.SelectedIndex = (byte)((gIO.FF >> 5) & 0x01);
+            useDataFormat = (short)(gIO.FF & 0x03);
+            this.cboFastMode.SelectedIndex = (gIO.FF >> 5) & 0x01;
             // These models hide the filter combo, so its selection is left unset.
             if (ID != "87002" && ID != "tAD4P2C2" && ID != "XV308" && ID != "XV310")
             {
-                this.cboInputFilter.SelectedIndex = (byte)((gIO.FF >> 7) & 0x01);
+                this.cboInputFilter.SelectedIndex = (gIO.FF >> 7) & 0x01;
             }
             if (this.ID == "7017" && this.Firmware >= 0xC104)
             {
@@ -1047,7 +1046,7 @@ namespace LANNOTRA
                     // selected.
                     if (Convert.ToByte(str.Substring(1, 2),16) == gIO.TT)
                     {
-                        this.useChannelTypeCode[0] = (byte)gIO.TT;
+                        this.useChannelTypeCode[0] = gIO.TT;
                         cboTypeCode.SelectedIndex = i;
                         findType = true;
                     }
@@ -1334,7 +1333,7 @@ namespace LANNOTRA
                             gIO.FF = (byte)hardwareFormat;
                             if (gIO.useProtocol < 1)
                             {
-                                this.cboDataFormat.SelectedIndex = (gIO.FF) & 0x03;
+                                this.cboDataFormat.SelectedIndex = gIO.FF & 0x03;
                             }
                             else
                             {
@@ -1361,7 +1360,7 @@ namespace LANNOTRA
                                 gIO.FF = useFF;
                                 if (gIO.useProtocol < 1)
                                 {
-                                    this.cboDataFormat.SelectedIndex = (gIO.FF) & 0x03;
+                                    this.cboDataFormat.SelectedIndex = gIO.FF & 0x03;
                                 }
                                 else
                                 {
@@ -1379,7 +1378,7 @@ namespace LANNOTRA
                         // Only models with AI channels pass the dip-switch state on to AICtrl.
                         if (AICh > 0)
                         {
-                            useDataFormat = (short)((gIO.FF) & 0x03);
+                            useDataFormat = (short)(gIO.FF & 0x03);
                             step = 4;
                             if (hardwareConfig)
                             {
