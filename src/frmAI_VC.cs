@@ -880,7 +880,6 @@ namespace LANNOTRA
                 this.cboFastMode.Enabled = false;
                 this.cboDataFormat.Enabled = false;
                 this.cboTypeCode.Enabled = false;
-                this.cboDataFormat.Enabled = false;
                 this.btnSetting.Enabled = false;
                 this.ckSoftWDT.Enabled = false;
                 this.cboInputFilter.Enabled = false;
@@ -1501,8 +1500,7 @@ namespace LANNOTRA
         {
             if (frmActivated && activated)
             {
-                byte fastMode = (byte)cboInputFilter.SelectedIndex;
-                this.ioConfig.SetFFBit(7, fastMode);
+                this.ioConfig.SetFFBit(7, (byte)cboInputFilter.SelectedIndex);
             }
         }
 
@@ -1513,8 +1511,7 @@ namespace LANNOTRA
         {
             if (frmActivated && activated)
             {
-                byte fastMode = (byte)cboFastMode.SelectedIndex;
-                this.ioConfig.SetFFBit(5, fastMode);
+                this.ioConfig.SetFFBit(5, (byte)cboFastMode.SelectedIndex);
             }
         }
 
@@ -1688,7 +1685,6 @@ namespace LANNOTRA
         public short SetSingleMode()
         {
             short stat = -1;
-            bool[] singleDifferential = new bool[2] { false, true };
             byte bySingleDifferential = 0;
             String strID = gIO.module.ID;
             try
@@ -1706,7 +1702,7 @@ namespace LANNOTRA
                     }
                     if (OfflineFlag)
                     {
-                        isSingleEnded = singleDifferential[bySingleDifferential];
+                        isSingleEnded = bySingleDifferential == 1;
                         OffLineIO.ChangeSingle_DifferentConfigCmd(gIO, isSingleEnded);
                         stat = 0;
                     }
