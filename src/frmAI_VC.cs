@@ -1288,9 +1288,9 @@ namespace LANNOTRA
         private void RunMonitor()
         {
             int step = 0;
-            bool changedZTType = false;
+            bool typeCodesDiffer = false;
             bool changedZTConfig = false;
-            byte bmByte;
+            byte firstTypeCode;
             // Starts as zeros, one entry per DO channel. After each pass it holds the array
             // aiAlarm returned, so UpdateAlarmDO always works from the alarm state of the previous
             // pass.
@@ -1404,26 +1404,26 @@ namespace LANNOTRA
                         // controls. Example: channel codes 08, 08, 0D count as mixed.
                         if (this.ID == "7017R")
                         {
-                            changedZTType = false;
-                            bmByte = this.useChannelTypeCode[0];
+                            typeCodesDiffer = false;
+                            firstTypeCode = this.useChannelTypeCode[0];
                             //檢查byte是否有不同
-                            for (int c1 = 1; c1 < gIO.module.aiCh; c1++)
+                            for (int ch = 1; ch < gIO.module.aiCh; ch++)
                             {
-                                if (this.useChannelTypeCode[c1] != bmByte)
+                                if (this.useChannelTypeCode[ch] != firstTypeCode)
                                 {
-                                    changedZTType = true;
+                                    typeCodesDiffer = true;
                                     break;
                                 }
                             }
                             //檢查model type code是否與讀到的不同
-                            if (changedZTType && this.useTT != 0xFF)
+                            if (typeCodesDiffer && this.useTT != 0xFF)
                             {
                                 this.ioConfig.GetConfig(ref useTT, ref useFF);
-                                changedZTType = false;
+                                typeCodesDiffer = false;
                                 LoadConfig(gIO);
                             }
                             //檢查model type code是否與讀到的不同
-                            if (changedZTType == false && this.useTT == 0xFF)
+                            if (typeCodesDiffer == false && this.useTT == 0xFF)
                             {
                                 this.ioConfig.GetConfig(ref useTT, ref useFF);
                                 LoadConfig(gIO);
@@ -1757,15 +1757,15 @@ namespace LANNOTRA
             string cmdStr = String.Empty;
             if (gIO.isRemote == true)
             {
-                byte byTempTypeCode = 0;
+                byte byTypeCode = 0;
                 string str = cboTypeCode.Items[cboTypeCode.SelectedIndex].ToString();
-                byTempTypeCode = Convert.ToByte(str.Substring(1, 2), 16);
+                byTypeCode = Convert.ToByte(str.Substring(1, 2), 16);
                 cmdStr = OffLineIO.GetCmd(gIO.slotLocate, "MODULE_CONFIG", ref index);
                 if (index != -1)
                 {
-                    String tempRespStr = cmdStr.Substring(2, 8);
-                    tempRespStr = tempRespStr.Substring(0, 2) + byTempTypeCode.ToString("X2") + tempRespStr.Substring(4, 4);
-                    OffLineIO.SetCmd(gIO, gIO.netAddress, gIO.slotLocate, ref index, "25", "MODULE_CONFIG", tempRespStr);
+                    String configData = cmdStr.Substring(2, 8);
+                    configData = configData.Substring(0, 2) + byTypeCode.ToString("X2") + configData.Substring(4, 4);
+                    OffLineIO.SetCmd(gIO, gIO.netAddress, gIO.slotLocate, ref index, "25", "MODULE_CONFIG", configData);
                 }
             }
         }
