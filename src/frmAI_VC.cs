@@ -362,6 +362,7 @@ namespace LANNOTRA
             }
             else if (this.ID == "ZT-2017" || this.ID == "ZT-2017C")
             {
+                supportModbusEngineer = true;
                 supportModuleTypeCode = false;
                 if (this.ID == "ZT-2017")
                 {
@@ -395,6 +396,7 @@ namespace LANNOTRA
             }
             else if (this.ID == "7017HL")
             {
+                supportModbusEngineer = true;
                 supportModuleTypeCode = false;
                 supportChannelTypeCode = new byte[9];
                 // Codes 0 to 7 fill entries 0 to 7, and 26 goes last, for 9 codes in all.

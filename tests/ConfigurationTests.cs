@@ -37,6 +37,10 @@ public class ConfigurationTests
         Assert.StartsWith("[0D]", Shown["cboTypeCode"]);
         // Before firmware B209 the module has no Modbus engineering format, and no protocol row.
         Assert.False(Shown.ContainsKey("cboProtocol"));
+        // ZT models and 7017HL have the Modbus engineering format, and the protocol row, at any firmware.
+        sim = Module("ZT-2017", "B102", 8);
+        Run(Start(sim), f => Choose(f, "cboProtocol", "Modbus RTU"), f => Click(f, "btnSetting"));
+        Assert.Equal(1, sim.protocol);
     }
 
     [Fact]
